@@ -282,7 +282,7 @@ public class MainMenuManager : MonoBehaviour
 					Money = Money - carPrice[currentcar];
 					MoneyText.text = Money.ToString();
 					PurchasedCar[currentcar] = 1; 
-					PlayerPrefsX.SetIntArray("purhcasedCar",PurchasedCar);
+					PlayerPrefsX.SetIntArray("purchasedCar",PurchasedCar);
 				}else{
 					ErrorMessage.text ="没有足够的钱..!!";
 					ErrorDialog.SetActive (true);
