@@ -126,7 +126,8 @@ public class CarsProperty : MonoBehaviour
     void Start()
     {
 
-        WrongWay = GameManager.GMInstance.WrongWayIndicator.GetComponent<Image>();
+        if (!AICar)
+            WrongWay = GameManager.GMInstance.WrongWayIndicator.GetComponent<Image>();
 
 
         maxlap = PlayerPrefs.GetInt("Lap");
