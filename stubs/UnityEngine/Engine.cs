@@ -101,7 +101,6 @@ namespace UnityEngine
         public static bool Step()
         {
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (Component c in components.ToArray()) Wake(c);
             foreach (MonoBehaviour b in Live())
             {
@@ -208,7 +207,6 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 
     // Counts scaled time, so a paused game keeps it waiting.

@@ -7,8 +7,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
 
     public class BoxCollider : Collider
@@ -17,7 +15,7 @@ namespace UnityEngine
         public Vector3 size = new Vector3(1, 1, 1);
 
         // The world box around the turned box, aligned with the axes.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
