@@ -6,11 +6,6 @@ using Xunit;
 
 public class RaceTests
 {
-    static GameObject Ai(GameManager game, int i)
-    {
-        return game.Aicars[i];
-    }
-
     [Fact]
     public void SetupMutesAsStoredSwitchesOnTheLevelAndPlacesTheCars()
     {
@@ -23,7 +18,7 @@ public class RaceTests
         Assert.Equal(level.CarInstaPoint[3].transform.position, game.CurrentPlayer.transform.position);
         Assert.Equal(3, game.Aicars.Length);
         for (int i = 0; i < 3; i++)
-            Assert.Equal(level.CarInstaPoint[i].transform.position, Ai(game, i).transform.position);
+            Assert.Equal(level.CarInstaPoint[i].transform.position, game.Aicars[i].transform.position);
         Assert.Equal(game.CurrentPlayer.transform, Camera.main.GetComponent<SmoothFollow>().target);
         Assert.Equal(4, RankManager.RMInstance.CarsPropertys.Length);
     }
@@ -152,10 +147,10 @@ public class RaceTests
     public void FinishersAreListedInOrderAndThePlayerIsPaidForItsPlace()
     {
         GameManager game = Game.Started();
-        Game.Put(Ai(game, 2), new Vector3(-2, 0, -5));
-        Game.Put(Ai(game, 0), new Vector3(-2, 0, -5));
+        Game.Put(game.Aicars[2], new Vector3(-2, 0, -5));
+        Game.Put(game.Aicars[0], new Vector3(-2, 0, -5));
         Game.Put(game.CurrentPlayer, new Vector3(2, 0, -5));
-        Assert.Equal(new[] { Ai(game, 2).name, Ai(game, 0).name, "Player", "" }, game.NameText.Select(t => t.text));
+        Assert.Equal(new[] { game.Aicars[2].name, game.Aicars[0].name, "Player", "" }, game.NameText.Select(t => t.text));
         Assert.Equal(1500, game.WonMoney);
         Assert.Equal(1, PlayerPrefs.GetInt("Unlock"));
     }
@@ -203,13 +198,13 @@ public class RaceTests
     {
         GameManager game = Game.Started();
         Game.Click("Pause");
-        Vector3 before = Ai(game, 0).transform.position;
+        Vector3 before = game.Aicars[0].transform.position;
         Engine.Run(1f);
-        Assert.Equal(before, Ai(game, 0).transform.position);
+        Assert.Equal(before, game.Aicars[0].transform.position);
         Assert.True(Game.Shown("PauseMenu") && !Game.Shown("Pause"));
         Game.Click("Resume");
         Engine.Run(1f);
-        Assert.NotEqual(before, Ai(game, 0).transform.position);
+        Assert.NotEqual(before, game.Aicars[0].transform.position);
         Game.Click("Pause");
         Game.Click("Restart");
         Assert.True(GameManager.GMInstance != game && Time.timeScale == 1f);
