@@ -40,7 +40,7 @@ public static class Program
                 case "press":
                 case "release":
                     RCC_UIController pedal = OnScreen<RCC_UIController>(name);
-                    if (pedal)
+                    if (pedal && (words[0] == "release" || OnScreen<Button>(name)))
                         pedal.pressing = words[0] == "press";
                     break;
                 case "wait":

@@ -442,10 +442,10 @@ public class GameManager : MonoBehaviour
                 break;
 
             case 2:
-                Gas.GetComponent<Button>().enabled = false;
-                Brake.GetComponent<Button>().enabled = false;
-                Left.GetComponent<Button>().enabled = false;
-                Right.GetComponent<Button>().enabled = false;
+                Gas.GetComponent<Button>().enabled = true;
+                Brake.GetComponent<Button>().enabled = true;
+                Left.GetComponent<Button>().enabled = true;
+                Right.GetComponent<Button>().enabled = true;
                 ControlMenu.SetActive(false);
                 pauseButton.SetActive(true);
                 controlButton.SetActive(true);
@@ -454,10 +454,10 @@ public class GameManager : MonoBehaviour
                 break;
 
             case 3:
-                Gas.GetComponent<Button>().enabled = false;
-                Brake.GetComponent<Button>().enabled = false;
-                Left.GetComponent<Button>().enabled = false;
-                Right.GetComponent<Button>().enabled = false;
+                Gas.GetComponent<Button>().enabled = true;
+                Brake.GetComponent<Button>().enabled = true;
+                Left.GetComponent<Button>().enabled = true;
+                Right.GetComponent<Button>().enabled = true;
                 ControlMenu.SetActive(false);
                 pauseButton.SetActive(true);
                 controlButton.SetActive(true);
@@ -467,10 +467,10 @@ public class GameManager : MonoBehaviour
                 break;
 
             case 4:
-                Gas.GetComponent<Button>().enabled = false;
-                Brake.GetComponent<Button>().enabled = false;
-                Left.GetComponent<Button>().enabled = false;
-                Right.GetComponent<Button>().enabled = false;
+                Gas.GetComponent<Button>().enabled = true;
+                Brake.GetComponent<Button>().enabled = true;
+                Left.GetComponent<Button>().enabled = true;
+                Right.GetComponent<Button>().enabled = true;
                 ControlMenu.SetActive(false);
                 pauseButton.SetActive(true);
                 controlButton.SetActive(true);

@@ -218,7 +218,7 @@ public class RaceTests
     [Fact]
     public void ControlMenuPausesAndEachChoiceResumesWithItsController()
     {
-        Game.Started();
+        GameManager game = Game.Started();
         string[] choices = { "Tilt", "Wheel", "Buttons" };
         int[] controllers = { 1, 2, 0 };
         for (int i = 0; i < 3; i++)
@@ -228,6 +228,7 @@ public class RaceTests
             Game.Click(choices[i]);
             Assert.True(!Game.Shown("ControlMenu") && Time.timeScale == 1f && Game.Shown("Pause"));
             Assert.Equal(controllers[i], RCC_MobileButtons.RMBInstance.mobileController);
+            Assert.All(new[] { game.Gas, game.Brake, game.Left, game.Right }, pedal => Assert.True(pedal.GetComponent<Button>().enabled));
         }
     }
 
