@@ -611,7 +611,8 @@ public class CarsProperty : MonoBehaviour
                             if (lap)
                             {
                                 currentLap++;
-                                Lap.text = (currentLap + 1).ToString();
+                                if (Lap)
+                                    Lap.text = (currentLap + 1).ToString();
                                 lap = false;
                             }
 

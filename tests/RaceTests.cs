@@ -74,17 +74,19 @@ public class RaceTests
     }
 
     [Fact]
-    public void ALapCountsOnlyAfterTheHalfwayWaypoint()
+    public void ALapCountsOnlyAfterTheHalfwayWaypointAlsoForACarWithoutALapText()
     {
-        GameManager game = Game.Started("Lap", 1);
-        CarsProperty player = game.CurrentPlayer.GetComponent<CarsProperty>();
-        Game.Put(game.CurrentPlayer, Game.Beside(5));
-        Game.Put(game.CurrentPlayer, Game.Beside(22));
-        Assert.Equal(0, player.currentLap);
-        Game.Put(game.CurrentPlayer, Game.Beside(11));
-        Game.Put(game.CurrentPlayer, Game.Beside(11));
-        Game.Put(game.CurrentPlayer, Game.Beside(22));
-        Assert.Equal(1, player.currentLap);
+        GameManager game = Game.Started("Lap", 2);
+        CarsProperty car = game.Aicars[0].GetComponent<CarsProperty>();
+        car.Lap = null;
+        Game.Put(game.Aicars[0], Game.Beside(5));
+        Game.Put(game.Aicars[0], Game.Beside(22));
+        Assert.Equal(0, car.currentLap);
+        Game.Put(game.Aicars[0], Game.Beside(11));
+        Game.Put(game.Aicars[0], Game.Beside(11));
+        Game.Put(game.Aicars[0], Game.Beside(22));
+        Game.Put(game.Aicars[0], Game.Beside(22));
+        Assert.Equal(1, car.currentLap);
     }
 
     [Fact]
