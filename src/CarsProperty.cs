@@ -178,7 +178,7 @@ public class CarsProperty : MonoBehaviour
         transform.rotation = Quaternion.identity;
         transform.position = new Vector3(waypoints[currentWaypoint].transform.position.x, waypoints[currentWaypoint].transform.position.y + 1.0f, waypoints[currentWaypoint].transform.position.z);
         GetComponent<RCC_CarControllerV3>().ResetCar();
-        transform.LookAt(waypoints[currentWaypoint + 1].transform);
+        transform.LookAt(waypoints[(currentWaypoint + 1) % waypoints.Count].transform);
 
     }
 

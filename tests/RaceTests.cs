@@ -121,7 +121,7 @@ public class RaceTests
     }
 
     [Fact]
-    public void TheRespawnTriggerPutsThePlayerBackAtItsWaypointFacingTheNext()
+    public void TheRespawnTriggerPutsThePlayerBackAtItsWaypointFacingTheNextEvenAtTheLast()
     {
         GameManager game = Game.Started();
         Game.Put(game.CurrentPlayer, Game.Beside(2));
@@ -131,6 +131,10 @@ public class RaceTests
         Assert.True(car.forward.z > 0.99f);
         Engine.Run(0.5f);
         Assert.Equal(0f, car.position.y);
+        Game.Put(game.CurrentPlayer, Game.Beside(22));
+        game.CurrentPlayer.GetComponent<CarsProperty>().Spawn();
+        Assert.Equal(new Vector3(0, 1, -12), car.position);
+        Assert.True(car.forward.z > 0.99f);
     }
 
     [Fact]
