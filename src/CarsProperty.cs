@@ -391,7 +391,7 @@ public class CarsProperty : MonoBehaviour
                     currentWaypoint = 0;
                     RankManager.RMInstance.CarsPropertys[CarIndex].CurrentWaypoint = currentWaypoint;
 
-                    if (currentWaypoint >= LastWayPoint)
+                    if (currentWaypoint >= LastWayPoint || currentWaypoint == 0 && LastWayPoint == waypoints.Count - 1)
                     {
                         if (WrongWay)
                         {
@@ -637,7 +637,7 @@ public class CarsProperty : MonoBehaviour
                             currentWaypoint = a;
                             RankManager.RMInstance.CarsPropertys[CarIndex].CurrentWaypoint = currentWaypoint;
 
-                            if (currentWaypoint >= LastWayPoint)
+                            if (currentWaypoint >= LastWayPoint || currentWaypoint == 0 && LastWayPoint == waypoints.Count - 1)
                             {
                                 LastWayPoint = currentWaypoint;
                                 if (WrongWay)
