@@ -47,7 +47,8 @@ public class RankingScript : MonoBehaviour {
             MaxLap.text = maxlap.ToString ();
         }
         // The label is one-based, so currentLap 0 shows "1".
-        Lap.text = (currentLap + 1).ToString ();
+        if (Lap)
+            Lap.text = (currentLap + 1).ToString ();
         GameOverCollider.SetActive (false);
         if (Name) {
             Name.text = transform.name;
@@ -73,7 +74,8 @@ public class RankingScript : MonoBehaviour {
         if (MaxLap) {
             MaxLap.text = maxlap.ToString ();
         }
-        Lap.text = (currentLap + 1).ToString ();
+        if (Lap)
+            Lap.text = (currentLap + 1).ToString ();
         GameOverCollider.SetActive (false);  
 
         if (Name) {
@@ -97,8 +99,9 @@ public class RankingScript : MonoBehaviour {
             {
                 currentWaypoint = 0;
 
-                // Right after the wrap currentWaypoint is 0, so this branch is taken only when
-                // LastWayPoint is also 0.
+                // The wrap starts a new lap, so LastWayPoint wraps with it and driving on is not
+                // taken for driving back.
+                LastWayPoint = 0;
                 if (currentWaypoint >= LastWayPoint) 
                 { 
                     if (WrongWay)
@@ -203,6 +206,7 @@ public class RankingScript : MonoBehaviour {
                     if (path == waypoints.Count - 1)
                 {
                     currentWaypoint = 0;
+                    LastWayPoint = 0;
 
                     if (currentWaypoint >= LastWayPoint)
                     {
@@ -257,7 +261,8 @@ public class RankingScript : MonoBehaviour {
                     if (lap)
                     {
                         currentLap++;
-                        Lap.text = (currentLap + 1).ToString();
+                        if (Lap)
+                            Lap.text = (currentLap + 1).ToString();
                         lap = false;
                     }
 
