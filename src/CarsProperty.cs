@@ -21,7 +21,7 @@ public class CarsProperty : MonoBehaviour
     public Text MaxLap;
     public int LastWayPoint;
     public Image WrongWay;
-    public int wronpoint = 0;
+    public int wrongPoint = 0;
 
     public float direction=0;
 
@@ -404,9 +404,9 @@ public class CarsProperty : MonoBehaviour
                         if (WrongWay)
                     {
 
-                        if (wronpoint == 0)
+                        if (wrongPoint == 0)
                         {
-                            wronpoint = currentWaypoint;
+                            wrongPoint = currentWaypoint;
 
 
                             Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
@@ -431,10 +431,10 @@ public class CarsProperty : MonoBehaviour
 
                         }
 
-                        else if (wronpoint >= currentWaypoint)
+                        else if (wrongPoint >= currentWaypoint)
 
                         {
-                            wronpoint = currentWaypoint;
+                            wrongPoint = currentWaypoint;
 
                             Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
 
@@ -454,7 +454,7 @@ public class CarsProperty : MonoBehaviour
                         }
                         else
                         {
-                            wronpoint = 0;
+                            wrongPoint = 0;
                             WrongWay.enabled = false;
                             LastWayPoint = currentWaypoint;
                         }
@@ -551,9 +551,9 @@ public class CarsProperty : MonoBehaviour
                             else
                                 if (WrongWay)
                             {
-                                if (wronpoint == 0)
+                                if (wrongPoint == 0)
                                 {
-                                    wronpoint = currentWaypoint;
+                                    wrongPoint = currentWaypoint;
 
                                     Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
 
@@ -577,10 +577,10 @@ public class CarsProperty : MonoBehaviour
 
                                 }
 
-                                else if (wronpoint >= currentWaypoint)
+                                else if (wrongPoint >= currentWaypoint)
 
                                 {
-                                    wronpoint = currentWaypoint;
+                                    wrongPoint = currentWaypoint;
 
                                     Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
 
@@ -601,7 +601,7 @@ public class CarsProperty : MonoBehaviour
                                 }
                                 else
                                 {
-                                    wronpoint = 0;
+                                    wrongPoint = 0;
                                     WrongWay.enabled = false;
                                     LastWayPoint = currentWaypoint;
                                 }
@@ -649,9 +649,9 @@ public class CarsProperty : MonoBehaviour
                             else
                                 if (WrongWay)
                             {
-                                if (wronpoint == 0)
+                                if (wrongPoint == 0)
                                 {
-                                    wronpoint = currentWaypoint;
+                                    wrongPoint = currentWaypoint;
 
                                     Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
 
@@ -674,10 +674,10 @@ public class CarsProperty : MonoBehaviour
                                    
                                 }
 
-                                else if (wronpoint >= currentWaypoint)
+                                else if (wrongPoint >= currentWaypoint)
 
                                 {
-                                    wronpoint = currentWaypoint;
+                                    wrongPoint = currentWaypoint;
 
                                     Vector3 relativePoints = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
 
@@ -698,7 +698,7 @@ public class CarsProperty : MonoBehaviour
                                 }
                                 else
                                 {
-                                    wronpoint = 0;
+                                    wrongPoint = 0;
                                     WrongWay.enabled = false;
                                     LastWayPoint = currentWaypoint;
                                 }

@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviour
 
        
         Aicars = new GameObject[MaxAICar];
-        RankManager.RMInstance.indexnumber = new GameObject[MaxAICar + 1];
+        RankManager.RMInstance.rankedCars = new GameObject[MaxAICar + 1];
 
     
         RankManager.RMInstance.currentWaypoints = new int[MaxAICar];
@@ -230,13 +230,13 @@ public class GameManager : MonoBehaviour
 
 
 
-        instancess[0] = CarManager.Instance.CarPropertys[PlayerPrefs.GetInt("Car")].CarNumber;
+        instancedCarNumbers[0] = CarManager.Instance.CarPropertys[PlayerPrefs.GetInt("Car")].CarNumber;
             
         
         Camera.main.GetComponent<SmoothFollow>().target = CurrentPlayer.transform;
         RCC_MobileButtons.RMBInstance.carControllers = CurrentPlayer.GetComponent<RCC_CarControllerV3>();
 
-        RankManager.RMInstance.indexnumber[MaxAICar] = CurrentPlayer;
+        RankManager.RMInstance.rankedCars[MaxAICar] = CurrentPlayer;
         CurrentPlayer.gameObject.name = "Player";
         CurrentPlayer.GetComponent<CarsProperty>().AICar = false;
         CurrentPlayer.GetComponent<CarsProperty>().CarIndex = MaxAICar;
@@ -255,16 +255,16 @@ public class GameManager : MonoBehaviour
 
 
 
-            Aicars[i] = GameObject.Instantiate(CarManager.Instance.AICarProperty[temp].Car, LevelManager.LMinstance.LevelDetail[PlayerPrefs.GetInt("Level")].CarInstaPoint[i].transform.position,
+            Aicars[i] = GameObject.Instantiate(CarManager.Instance.AICarProperty[aiCarIndex].Car, LevelManager.LMinstance.LevelDetail[PlayerPrefs.GetInt("Level")].CarInstaPoint[i].transform.position,
                                     LevelManager.LMinstance.LevelDetail[PlayerPrefs.GetInt("Level")].CarInstaPoint[i].transform.rotation);
 
 
-            RankManager.RMInstance.indexnumber[i] = Aicars[i];
+            RankManager.RMInstance.rankedCars[i] = Aicars[i];
 
-            Aicars[i].gameObject.name = CarManager.Instance.AICarProperty[temp].CarName;
+            Aicars[i].gameObject.name = CarManager.Instance.AICarProperty[aiCarIndex].CarName;
             Aicars[i].GetComponent<CarsProperty>().AICar = true;
             Aicars[i].GetComponent<CarsProperty>().CarIndex = i;
-            Aicars[i].GetComponent<CarsProperty>().CarName = CarManager.Instance.AICarProperty[temp].CarName;
+            Aicars[i].GetComponent<CarsProperty>().CarName = CarManager.Instance.AICarProperty[aiCarIndex].CarName;
             Aicars[i].GetComponent<CarsProperty>().waypointContainer = LevelManager.LMinstance.LevelDetail[PlayerPrefs.GetInt("Level")].WrongWayPath;
             Aicars[i].GetComponent<RCC_AICarController>().waypointsContainer = LevelManager.LMinstance.LevelDetail[PlayerPrefs.GetInt("Level")].LevelPath.GetComponent<RCC_AIWaypointsContainer>();
            
@@ -289,8 +289,8 @@ public class GameManager : MonoBehaviour
 
     }
 
-    public int[] instancess;
-    int temp;
+    public int[] instancedCarNumbers;
+    int aiCarIndex;
 
     public bool present = false;
 
@@ -299,13 +299,13 @@ public class GameManager : MonoBehaviour
 
         present = false;
 
-        temp = Random.Range(0, CarManager.Instance.AICarProperty.Length);
+        aiCarIndex = Random.Range(0, CarManager.Instance.AICarProperty.Length);
 
 
         for (int j = 0; j < i; j++)
         {
 
-            if (instancess[j] == temp +1)
+            if (instancedCarNumbers[j] == aiCarIndex +1)
             {
                 present = true;
 
@@ -327,7 +327,7 @@ public class GameManager : MonoBehaviour
         else
         {
 
-            instancess[i] = CarManager.Instance.AICarProperty[temp].CarNumber;
+            instancedCarNumbers[i] = CarManager.Instance.AICarProperty[aiCarIndex].CarNumber;
             present = false;
 
         }
@@ -345,7 +345,7 @@ public class GameManager : MonoBehaviour
     void Start()
     {
 
-        instancess = new int[MaxAICar + 1];
+        instancedCarNumbers = new int[MaxAICar + 1];
 
 
         LevelManager.LMinstance.LevelSetup();

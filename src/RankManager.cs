@@ -15,7 +15,7 @@ public class RankManager : MonoBehaviour {
     public Sprite[] RankImage;//Set Rank UI
     public int tempRank;//Create Rank
     public bool Starts;
-    public GameObject[] indexnumber;//Set Rank UI
+    public GameObject[] rankedCars;//Set Rank UI
     /// <summary>
     /// The static instance is set in Awake so other scripts can use it from Start on. A second
     /// RankManager replaces it.
@@ -47,10 +47,10 @@ public class RankManager : MonoBehaviour {
         }
         CarsPropertys[CarsPropertys.Length - 1].AI = false;
         StartCoroutine(rankSetter()); // Run rankSetter function repeatedly
-        indexnumber = new GameObject[GameManager.GMInstance.MaxAICar+1];
-        for(int i=0;i<indexnumber.Length;i++)
+        rankedCars = new GameObject[GameManager.GMInstance.MaxAICar+1];
+        for(int i=0;i<rankedCars.Length;i++)
         {
-            indexnumber[i] =CarsPropertys[i].Car;
+            rankedCars[i] =CarsPropertys[i].Car;
         }
         Starts = true;
         StartCoroutine(rankSetter());
@@ -65,7 +65,7 @@ public class RankManager : MonoBehaviour {
         {
            for (int i = 0; i < CarsPropertys.Length; i++)
            {
-               currentWaypoints[i] = indexnumber[i].GetComponent<CarsProperty>().currentWaypoint;
+               currentWaypoints[i] = rankedCars[i].GetComponent<CarsProperty>().currentWaypoint;
            }
             sort();
         }
@@ -84,12 +84,12 @@ public class RankManager : MonoBehaviour {
             {
                 if (currentWaypoints[i] > currentWaypoints[j])
                 {
-                    GameObject tempobject = indexnumber[i];
-                    indexnumber[i] = indexnumber[j];
-                    indexnumber[j] = tempobject;
-                    int currentWaypointss = currentWaypoints[i];
+                    GameObject tempCar = rankedCars[i];
+                    rankedCars[i] = rankedCars[j];
+                    rankedCars[j] = tempCar;
+                    int tempWaypoint = currentWaypoints[i];
                     currentWaypoints[i] = currentWaypoints[j];
-                    currentWaypoints[j] = currentWaypointss;
+                    currentWaypoints[j] = tempWaypoint;
                 }
             }
 
@@ -102,9 +102,9 @@ public class RankManager : MonoBehaviour {
     /// </summary>
     IEnumerator rankSetter () {
         yield return new WaitForSeconds (0.3f);
-        for (int i = 0; i < indexnumber.Length; i++) {
-                indexnumber[i].GetComponent<CarsProperty> ().currentrank = i;
-                if (!indexnumber[i].GetComponent<CarsProperty>().AICar) {
+        for (int i = 0; i < rankedCars.Length; i++) {
+                rankedCars[i].GetComponent<CarsProperty> ().currentrank = i;
+                if (!rankedCars[i].GetComponent<CarsProperty>().AICar) {
                     GameManager.GMInstance.RankSetter(i + 1);
                 }
         }

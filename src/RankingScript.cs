@@ -33,7 +33,7 @@ public class RankingScript : MonoBehaviour {
     public Text MaxLap;
     [HideInInspector] public int LastWayPoint;
     public Image WrongWay;
-    [HideInInspector] public int wronpoint;
+    [HideInInspector] public int wrongPoint;
     [HideInInspector] public float direction;
     public string CarName;
     /// <summary>
@@ -54,12 +54,12 @@ public class RankingScript : MonoBehaviour {
             Name.text = transform.name;
         }
 
-        Transform[] temp = waypointContainer.GetComponentsInChildren<Transform> ();
+        Transform[] waypointTransforms = waypointContainer.GetComponentsInChildren<Transform> ();
         waypoints = new List<GameObject> ();
 
-        foreach (Transform satir in temp) {
-            if (satir != waypointContainer.transform) {
-                waypoints.Add (satir.gameObject);
+        foreach (Transform waypoint in waypointTransforms) {
+            if (waypoint != waypointContainer.transform) {
+                waypoints.Add (waypoint.gameObject);
             }
         }
         
@@ -115,12 +115,12 @@ public class RankingScript : MonoBehaviour {
                 {
                     if (WrongWay)
                     {
-                        // A wronpoint of 0 means no wrong-way check is pending, and the first step
+                        // A wrongPoint of 0 means no wrong-way check is pending, and the first step
                         // backwards only records the waypoint. If that waypoint is itself 0,
                         // nothing is recorded, because 0 also means none pending.
-                        if (wronpoint == 0)
+                        if (wrongPoint == 0)
                         {
-                            wronpoint = currentWaypoint;
+                            wrongPoint = currentWaypoint;
                             Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                             direction = Vector3.Dot(forwardDirection, transform.forward);
                             if (direction < 0)
@@ -132,12 +132,12 @@ public class RankingScript : MonoBehaviour {
                                 WrongWay.enabled = false;
                             }
                         }
-                        else if (wronpoint >= currentWaypoint)
+                        else if (wrongPoint >= currentWaypoint)
                         {
                             // A further step back to the same or an earlier waypoint shows the
                             // indicator when the car faces away from LastWayPoint, which gives a
                             // negative dot product.
-                            wronpoint = currentWaypoint;
+                            wrongPoint = currentWaypoint;
                             Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                             direction = Vector3.Dot(forwardDirection, transform.forward);
                             if (direction < 0)
@@ -153,7 +153,7 @@ public class RankingScript : MonoBehaviour {
                         {
                             // Moving past the recorded point clears the pending check and makes
                             // the current waypoint the new baseline.
-                            wronpoint = 0;
+                            wrongPoint = 0;
                             WrongWay.enabled = false;
                             LastWayPoint = currentWaypoint;
                         }
@@ -173,13 +173,13 @@ public class RankingScript : MonoBehaviour {
 
             // Outside the 2-unit radius, currentWaypoint snaps to the nearest waypoint by the same
             // flattened local distance. With distances 8, 3 and 5 it becomes 1.
-            var tempDis = new float[waypoints.Count];
+            var distance = new float[waypoints.Count];
             for (var i = 0; i < waypoints.Count; i++)
             {
                 Vector3 currentWay = transform.InverseTransformPoint(new Vector3(waypoints[i].transform.position.x, transform.position.y, waypoints[i].transform.position.z));
-                tempDis[i] = currentWay.magnitude;
+                distance[i] = currentWay.magnitude;
             }
-            var temp_dis= Mathf.Min(tempDis);
+            var closest= Mathf.Min(distance);
             
                 // Once currentLap equals maxlap, the finish collider is enabled. Before that,
                 // reaching index Count / 2 arms the lap flag, for example index 5 of 10 waypoints.
@@ -195,15 +195,15 @@ public class RankingScript : MonoBehaviour {
                     lap = false;
                     GameOverCollider.SetActive(true);
                 }
-            for (var path = 0; path< waypoints.Count; path++)
+            for (var i = 0; i< waypoints.Count; i++)
             {
-                // Exact float equality matches because temp_dis is one of the array's own values,
+                // Exact float equality matches because closest is one of the array's own values,
                 // and the break keeps the first match.
-                if (temp_dis == tempDis[path])
+                if (closest == distance[i])
                 {
                     // Being nearest to the last waypoint wraps to 0 and counts a lap only if the
                     // halfway point armed the flag earlier.
-                    if (path == waypoints.Count - 1)
+                    if (i == waypoints.Count - 1)
                 {
                     currentWaypoint = 0;
                     LastWayPoint = 0;
@@ -220,9 +220,9 @@ public class RankingScript : MonoBehaviour {
                     {
                         if (WrongWay)
                         {
-                            if (wronpoint == 0)
+                            if (wrongPoint == 0)
                             {
-                                wronpoint = currentWaypoint;
+                                wrongPoint = currentWaypoint;
                                 Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                                 direction = Vector3.Dot(forwardDirection, transform.forward);
                                 if (direction < 0)
@@ -234,9 +234,9 @@ public class RankingScript : MonoBehaviour {
                                     WrongWay.enabled = false;
                                 }
                             }
-                            else if (wronpoint >= currentWaypoint)
+                            else if (wrongPoint >= currentWaypoint)
                             {
-                                wronpoint = currentWaypoint;
+                                wrongPoint = currentWaypoint;
                                 Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                                 direction = Vector3.Dot(forwardDirection, transform.forward);
                                 if (direction < 0)
@@ -250,7 +250,7 @@ public class RankingScript : MonoBehaviour {
                             }
                             else
                             {
-                                wronpoint = 0;
+                                wrongPoint = 0;
                                 WrongWay.enabled = false;
                                 LastWayPoint = currentWaypoint;
                             }
@@ -270,7 +270,7 @@ public class RankingScript : MonoBehaviour {
                 else
                 {
 
-                    currentWaypoint = path;
+                    currentWaypoint = i;
 
                     if (currentWaypoint >= LastWayPoint)
                     {
@@ -284,9 +284,9 @@ public class RankingScript : MonoBehaviour {
                     {
                         if (WrongWay)
                         {
-                            if (wronpoint == 0)
+                            if (wrongPoint == 0)
                             {
-                                wronpoint = currentWaypoint;
+                                wrongPoint = currentWaypoint;
                                 Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                                 direction = Vector3.Dot(forwardDirection, transform.forward);
                                 if (direction < 0)
@@ -298,9 +298,9 @@ public class RankingScript : MonoBehaviour {
                                     WrongWay.enabled = false;
                                 }
                             }
-                            else if (wronpoint >= currentWaypoint)
+                            else if (wrongPoint >= currentWaypoint)
                             {
-                                wronpoint = currentWaypoint;
+                                wrongPoint = currentWaypoint;
                                 Vector3 forwardDirection = (waypoints[LastWayPoint].transform.position - transform.position).normalized;
                                 direction = Vector3.Dot(forwardDirection, transform.forward);
                                 if (direction < 0)
@@ -314,7 +314,7 @@ public class RankingScript : MonoBehaviour {
                             }
                             else
                             {
-                                wronpoint = 0;
+                                wrongPoint = 0;
                                 WrongWay.enabled = false;
                                 LastWayPoint = currentWaypoint;
                             }
