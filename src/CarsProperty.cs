@@ -788,7 +788,7 @@ public class CarsProperty : MonoBehaviour
 
             SplashWater = GameManager.GMInstance.WaterSplash;
 
-            GameObject splashOb = Instantiate(SplashWater, new Vector3(transform.position.x, transform.position.y, transform.position.z), SplashWater.transform.rotation) as GameObject;
+            GameObject splashOb = Instantiate(SplashWater, transform.position, SplashWater.transform.rotation);
             StartCoroutine(splashOb.GetComponent<AutoDestroy>().WaitForDestroy());
 
 

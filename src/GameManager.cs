@@ -237,7 +237,7 @@ public class GameManager : MonoBehaviour
         RCC_MobileButtons.RMBInstance.carControllers = CurrentPlayer.GetComponent<RCC_CarControllerV3>();
 
         RankManager.RMInstance.rankedCars[MaxAICar] = CurrentPlayer;
-        CurrentPlayer.gameObject.name = "Player";
+        CurrentPlayer.name = "Player";
         CurrentPlayer.GetComponent<CarsProperty>().AICar = false;
         CurrentPlayer.GetComponent<CarsProperty>().CarIndex = MaxAICar;
 
@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour
 
             RankManager.RMInstance.rankedCars[i] = Aicars[i];
 
-            Aicars[i].gameObject.name = CarManager.Instance.AICarProperty[aiCarIndex].CarName;
+            Aicars[i].name = CarManager.Instance.AICarProperty[aiCarIndex].CarName;
             Aicars[i].GetComponent<CarsProperty>().AICar = true;
             Aicars[i].GetComponent<CarsProperty>().CarIndex = i;
             Aicars[i].GetComponent<CarsProperty>().CarName = CarManager.Instance.AICarProperty[aiCarIndex].CarName;
@@ -497,7 +497,7 @@ public class GameManager : MonoBehaviour
     {
         AMenu.mInstance.showRateAd(2);
         RankHeader.SetActive(false);
-        pauseButton.gameObject.SetActive(false);
+        pauseButton.SetActive(false);
         controlButton.SetActive(false);
         Gas.gameObject.SetActive(false);
         Brake.gameObject.SetActive(false);
